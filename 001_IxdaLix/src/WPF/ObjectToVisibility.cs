@@ -1,0 +1,49 @@
+using System.Windows.Data;
+using System.Windows;
+using System.Globalization;
+using System;
+
+namespace IxdaLix.WPF
+{
+    /// <summary>
+    /// Convert an object to a visibility. Non-null translates to visible.
+    /// </summary>
+    public class ObjectToVisibility : IValueConverter
+    {
+        #region IValueConverter Members
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            // Convert to a visibility.
+            bool hidden;
+            if (parameter != null)
+            {
+                hidden = (bool)parameter;
+            }
+            else
+            {
+                hidden = false;
+            }
+            Visibility visibility = Visibility.Visible;
+            try
+            {
+                if (value != null)
+                {
+                    visibility = Visibility.Visible;
+                }
+                else
+                {
+                    visibility = hidden ? Visibility.Collapsed : Visibility.Hidden;
+                }
+            }
+            catch (Exception)
+            {
+            }
+            return visibility;
+        }
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            return value;
+        }
+        #endregion
+    }
+}

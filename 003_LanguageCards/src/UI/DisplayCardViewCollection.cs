@@ -1,0 +1,8 @@
+using System.Collections.ObjectModel;
+
+namespace LanguageCards.UI
+{
+    internal class DisplayCardViewCollection : ObservableCollection<DisplayCardView>
+    {
+    }
+}

@@ -1,0 +1,129 @@
+using System;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using IxdaLix.Controls;
+
+namespace LanguageCards.UI
+{
+	/// <summary>
+	/// Interaction logic for KeyboardEntryFlashCardDisplay.xaml
+	/// </summary>
+	public partial class KeyboardEntryFlashCardDisplay : MultiChoiceFlashCardDisplay
+	{
+		public KeyboardEntryFlashCardDisplay()
+			: base()
+		{
+			InitializeComponent();
+
+			IsMultiChoiceVisible = false;
+		}
+
+		private void ok_Click(object sender, RoutedEventArgs e)
+		{
+			if (answer.Text != string.Empty && this.Card.Translation.ToLower().Contains(answer.Text.ToLower()))
+				this.DoCorrectAnswer();
+			else
+				this.DoWrongAnswer();
+		}
+
+		protected override bool IsMultiChoiceVisible
+		{
+			get
+			{
+				return base.IsMultiChoiceVisible;
+			}
+			set
+			{
+				base.IsMultiChoiceVisible = value;
+
+				if (value)
+					panel.Visibility = Visibility.Collapsed;
+				else
+					panel.Visibility = Visibility.Visible;
+			}
+		}
+
+		protected override void DoWrongAnswer(string message)
+		{
+			base.DoWrongAnswer(message);
+
+			IsMultiChoiceVisible = true;
+		}
+
+		public override void Show(Card card)
+		{
+			base.Show(card);
+
+			IsMultiChoiceVisible = false;
+
+			answer.Visibility = Visibility.Visible;
+			ok.Visibility = Visibility.Visible;
+
+			answer.Text = string.Empty;
+			answer.Focus();
+		}
+
+		public override System.Windows.Media.FontFamily SmallFontFamily
+		{
+			get
+			{
+				return base.SmallFontFamily;
+			}
+			set
+			{
+				base.SmallFontFamily = value;
+				answer.FontFamily = value;
+			}
+		}
+		public override FontStyle SmallFontStyle
+		{
+			get
+			{
+				return base.SmallFontStyle;
+			}
+			set
+			{
+				base.SmallFontStyle = value;
+				answer.FontStyle = value;
+			}
+		}
+		public override FontWeight SmallFontWeight
+		{
+			get
+			{
+				return base.SmallFontWeight;
+			}
+			set
+			{
+				base.SmallFontWeight = value;
+				answer.FontWeight = value;
+			}
+		}
+		public override double SmallFontSize
+		{
+			get
+			{
+				return base.SmallFontSize;
+			}
+			set
+			{
+				base.SmallFontSize = value;
+				answer.FontSize = value;
+			}
+		}
+
+        protected override bool IsInputEnabled
+        {
+            get
+            {
+                return base.IsInputEnabled;
+            }
+            set
+            {
+                base.IsInputEnabled = value;
+                answerPanel.IsEnabled = value;
+            }
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace LanguageCards.UI.DeckBrowser
+{
+    public partial class App : Application
+    {
+    }
+}
