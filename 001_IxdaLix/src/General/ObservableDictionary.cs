@@ -133,6 +133,22 @@ namespace IxdaLix.General
                     return default(TValue);
                 return innerDictionary[key];
             }
+            set
+            {
+                // A new key reports an Add; an existing key reports a Replace carrying the new and
+                // the old entry.
+                TValue oldValue;
+                bool replaced = innerDictionary.TryGetValue(key, out oldValue);
+                innerDictionary[key] = value;
+                if (replaced)
+                    OnDictionaryChanged(new NotifyDictionaryChangedEventArgs(
+                        NotifyDictionaryChangedAction.Replace,
+                        new DictionaryEntry(key, value), new DictionaryEntry(key, oldValue)));
+                else
+                    OnDictionaryChanged(new NotifyDictionaryChangedEventArgs(
+                        NotifyDictionaryChangedAction.Add,
+                        new DictionaryEntry(key, value)));
+            }
         }
 
         #endregion

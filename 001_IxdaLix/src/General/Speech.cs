@@ -13,7 +13,6 @@ using System.Globalization;
 using System.Linq;
 using System.Speech.Synthesis;
 using System.Threading;
-using IxdaLix.Games;
 
 // ReSharper disable once CheckNamespace
 namespace IxdaLix.General {
