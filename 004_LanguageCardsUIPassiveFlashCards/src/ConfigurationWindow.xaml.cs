@@ -46,7 +46,7 @@ namespace LanguageCards.UI.PassiveFlashCards
             }
         }
 
-        public DeckSource DeckSource { get; private set; }
+        public DeckSource DeckSource { get; set; }
 
         private void ok_Click(object sender, RoutedEventArgs e)
         {

@@ -191,7 +191,8 @@ namespace LanguageCards.UI.PassiveFlashCards
             var window = new ConfigurationWindow
             {
                 Owner = this,
-                Game = passiveFlashCardDisplay.Game
+                Game = passiveFlashCardDisplay.Game,
+                DeckSource = DeckSource
             };
             // ShowDialog returns null or false when the dialog closes without OK; both are treated
             // as cancel.
