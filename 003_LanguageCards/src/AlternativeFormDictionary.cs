@@ -47,7 +47,7 @@ namespace LanguageCards
             // through a Dictionary or IDictionary reference skip this registration.
             if (this.Card.Deck != null && !this.Card.Deck.AlternativeFormDefinitions.Contains(definition))
             {
-                this.Card.Deck.AlternativeFormDefinitions.Add(definition);
+                this.Card.Deck.AddAlternativeFormDefinition(definition.Name);
             }
 
             base.Add(definition, value);
@@ -74,7 +74,7 @@ namespace LanguageCards
                 // definition in the deck.
                 if (this.Card.Deck != null && !this.Card.Deck.AlternativeFormDefinitions.Contains(definition))
                 {
-                    this.Card.Deck.AlternativeFormDefinitions.Add(definition);
+                    this.Card.Deck.AddAlternativeFormDefinition(definition.Name);
                 }
 
                 base[definition] = value;

@@ -175,7 +175,7 @@ namespace LanguageCards {
 			string value;
 			foreach (var alternativeForm in alternativeFormDefinitions) {
 				if (!string.IsNullOrEmpty(row.Values[alternativeForm.Key])) {
-					value = card.AlternativeForms[alternativeForm.Value];
+					card.AlternativeForms.TryGetValue(alternativeForm.Value, out value);
 					if (value == null)
 						value = string.Empty;
 					else

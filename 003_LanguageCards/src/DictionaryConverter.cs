@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Markup;
 using IxdaLix;
-using IxdaLix.Logging;
 
 namespace LanguageCards
 {

@@ -28,14 +28,20 @@ namespace LanguageCards
             List<WordInfo> words = GetWords(maxWordLength);
             
             Deck deck = new Deck(dictionaryTemplate.Culture); 
+            foreach (AlternativeFormDefinition definition in dictionaryTemplate.Deck.AlternativeFormDefinitions)
+            {
+                deck.AddAlternativeFormDefinition(definition.Name);
+            }
             List<int> weightings = new List<int>();
             foreach (WordInfo word in words)
             {
-                if (accumulateFrequencies)
+                // The template's cards stay as they are: the new deck gets copies.
+                Card card = new Card(accumulateFrequencies ? word.TotalFrequency : word.Card.Frequency, word.Card.Word, word.Card.Translation, deck);
+                foreach (var form in word.Card.AlternativeForms)
                 {
-                    word.Card.Frequency = word.TotalFrequency;
+                    card.AlternativeForms.Add(deck.AlternativeFormDefinitions[form.Key.Index], form.Value);
                 }
-                deck.Add(word.Card);
+                deck.Add(card);
                 if (accumulateWeightings)
                 {
                     weightings.Add(word.TotalWeighting);

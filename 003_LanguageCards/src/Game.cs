@@ -147,7 +147,7 @@ namespace LanguageCards
     public Game Clone()
     {
       Game game = Serialization.Clone(this);
-      game.Rebind(UsesSharedDeck ? Deck : game.Deck);
+      game.Rebind(UsesSharedDeck ? Deck : null);
       game.Name = Name;
       return game;
     }
@@ -268,6 +268,11 @@ namespace LanguageCards
     {
       bool isDeck;
       return LoadGameOrDeck(filename, useEntireDeck, out isDeck);
+    }
+
+    public static Game LoadGameOrDeck(string filename)
+    {
+      return LoadGameOrDeck(filename, true);
     }
 
 

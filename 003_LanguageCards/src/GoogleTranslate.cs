@@ -5,6 +5,7 @@ using System.Net;
 using System.Web;
 
 using System.Web.Script.Serialization;
+using LanguageCards.Translation;
 
 namespace LanguageCards {
 	/// <summary>
@@ -56,7 +57,8 @@ namespace LanguageCards {
 		
 		private string TranslateText(string inputText, string fromLanguage, string toLanguage, string referrer, string key) {
 			string request =
-				string.Format("http://ajax.googleapis.com/ajax/services/language/translate?v=1.0&q={0}&langpair={1}|{2}",
+				string.Format("{0}?v=1.0&q={1}&langpair={2}|{3}",
+				Properties.Settings.Default.GoogleTranslateUrl,
 				HttpUtility.UrlEncode(inputText),
 				fromLanguage.ToLowerInvariant(),
 				toLanguage.ToLowerInvariant()
@@ -67,6 +69,7 @@ namespace LanguageCards {
 			var webResp = (HttpWebResponse)webReq.GetResponse();
 
 			string responseJson = new System.IO.StreamReader(webResp.GetResponseStream()).ReadToEnd();
+			webResp.Close();
 
 			var data = serializer.Deserialize<GoogleAjaxResponse<TranslationResponse>>(responseJson);
 			if (data != null && data.responseData != null && data.responseData.responseStatus == HttpStatusCode.OK) {

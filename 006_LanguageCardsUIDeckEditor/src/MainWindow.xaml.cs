@@ -103,7 +103,7 @@ namespace LanguageCards.UI.DeckEditor
             // Get display settings first (for filters) then use those filters when
             // getting alternative form defs
             CultureDisplaySettings.GetIsolatedSettings(culture).Update(this);
-            this.cultureAlternativeFormDefinitions = new CultureAlternativeFormDefinitions(null);
+            this.cultureAlternativeFormDefinitions = new CultureAlternativeFormDefinitions(culture);
             this.cultureAlternativeFormDefinitions.MergeInto(this.AlternativeFormDefinitions, enable);
 
             foreach (AltFormDefinitionViewModel definition in this.AlternativeFormDefinitions)
@@ -275,7 +275,7 @@ namespace LanguageCards.UI.DeckEditor
             // Check if there are unsaved changes
             if (this.changed)
             {
-                bool? result = Dialogs.Dialogs.ShowSaveChangesDialog(this.GetWin32Window(), "Do you want to save your changes?", "Confirm");
+                bool? result = IxdaLix.Dialogs.Dialogs.ShowSaveChangesDialog(this.GetWin32Window(), "Do you want to save your changes?", "Confirm");
 
                 if (result == null)
                     // User hit cancel
@@ -462,12 +462,12 @@ namespace LanguageCards.UI.DeckEditor
                 try
                 {
                     DeckSource source = DeckSource.FromArguments(args);
-                    if (source.Type == DeckSourceType.File)
+                    if (source.Type == DeckSourceType.DeckFile)
                         this.LoadDeckFromFile(source.FileName);
                 }
                 catch (ArgumentException ex)
                 {
-                    Dialogs.Dialogs.ShowException(ex);
+                    IxdaLix.Dialogs.Dialogs.ShowException(ex);
                 }
             }
 

@@ -161,6 +161,51 @@ namespace LanguageCards.Properties {
                 this["UseSounds"] = value;
             }
         }
+        
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string LastDictionaryConverter {
+            get {
+                return ((string)(this["LastDictionaryConverter"]));
+            }
+            set {
+                this["LastDictionaryConverter"] = value;
+            }
+        }
+        
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string LastConverterCulture {
+            get {
+                return ((string)(this["LastConverterCulture"]));
+            }
+            set {
+                this["LastConverterCulture"] = value;
+            }
+        }
+        
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string LastConverterEncoding {
+            get {
+                return ((string)(this["LastConverterEncoding"]));
+            }
+            set {
+                this["LastConverterEncoding"] = value;
+            }
+        }
+        
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://ajax.googleapis.com/ajax/services/language/translate")]
+        public string GoogleTranslateUrl {
+            get {
+                return ((string)(this["GoogleTranslateUrl"]));
+            }
+        }
         #endregion
         
         private void SettingChangingEventHandler(object sender, global::System.Configuration.SettingChangingEventArgs e) {

@@ -342,8 +342,15 @@ namespace LanguageCards.UI
             {
                 using (new WaitCursor(this))
                 {
-                    Game finalDictionary = new Game();
-                    finalDictionary.Deck.AddRange(CardView.GetCards(this.cardList.SelectedCardViews));
+                    // Forms are written by their definition's position, so the new deck takes the
+                    // template's definitions in the same order.
+                    Deck finalDeck = new Deck(this.dictionaryTemplate.Culture);
+                    foreach (AlternativeFormDefinition definition in this.dictionaryTemplate.Deck.AlternativeFormDefinitions)
+                    {
+                        finalDeck.AddAlternativeFormDefinition(definition.Name);
+                    }
+                    finalDeck.AddRange(CardView.GetCards(this.cardList.SelectedCardViews));
+                    Game finalDictionary = Game.WrapDeck(finalDeck, true);
 
                     try
                     {

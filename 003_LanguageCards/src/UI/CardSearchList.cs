@@ -180,6 +180,64 @@ namespace LanguageCards.UI
 			}
 		}
 
+		#region ICardControl Members
+
+		// The WPF members map onto the two Windows Forms fonts: WPF sizes are in 1/96 inch, Windows
+		// Forms sizes in points (1/72 inch).
+		public System.Windows.Media.FontFamily SmallFontFamily
+		{
+			get { return new System.Windows.Media.FontFamily(SmallFont.FontFamily.Name); }
+			set { SmallFont = new Font(value.Source, SmallFont.SizeInPoints, SmallFont.Style); }
+		}
+
+		public System.Windows.FontStyle SmallFontStyle
+		{
+			get { return SmallFont.Italic ? System.Windows.FontStyles.Italic : System.Windows.FontStyles.Normal; }
+			set { SmallFont = new Font(SmallFont, ChangeStyle(SmallFont.Style, FontStyle.Italic, value != System.Windows.FontStyles.Normal)); }
+		}
+
+		public System.Windows.FontWeight SmallFontWeight
+		{
+			get { return SmallFont.Bold ? System.Windows.FontWeights.Bold : System.Windows.FontWeights.Normal; }
+			set { SmallFont = new Font(SmallFont, ChangeStyle(SmallFont.Style, FontStyle.Bold, value >= System.Windows.FontWeights.SemiBold)); }
+		}
+
+		public double SmallFontSize
+		{
+			get { return SmallFont.SizeInPoints * 96 / 72; }
+			set { SmallFont = new Font(SmallFont.FontFamily, (float)(value * 72 / 96), SmallFont.Style); }
+		}
+
+		public System.Windows.Media.FontFamily LargeFontFamily
+		{
+			get { return new System.Windows.Media.FontFamily(LargeFont.FontFamily.Name); }
+			set { LargeFont = new Font(value.Source, LargeFont.SizeInPoints, LargeFont.Style); }
+		}
+
+		public System.Windows.FontStyle LargeFontStyle
+		{
+			get { return LargeFont.Italic ? System.Windows.FontStyles.Italic : System.Windows.FontStyles.Normal; }
+			set { LargeFont = new Font(LargeFont, ChangeStyle(LargeFont.Style, FontStyle.Italic, value != System.Windows.FontStyles.Normal)); }
+		}
+
+		public System.Windows.FontWeight LargeFontWeight
+		{
+			get { return LargeFont.Bold ? System.Windows.FontWeights.Bold : System.Windows.FontWeights.Normal; }
+			set { LargeFont = new Font(LargeFont, ChangeStyle(LargeFont.Style, FontStyle.Bold, value >= System.Windows.FontWeights.SemiBold)); }
+		}
+
+		public double LargeFontSize
+		{
+			get { return LargeFont.SizeInPoints * 96 / 72; }
+			set { LargeFont = new Font(LargeFont.FontFamily, (float)(value * 72 / 96), LargeFont.Style); }
+		}
+
+		private static FontStyle ChangeStyle(FontStyle style, FontStyle flag, bool set)
+		{
+			return set ? (style | flag) : (style & ~flag);
+		}
+		#endregion
+
 		public IList<ICardView> CardViews
 		{
 			get { return readOnlyCardViews; }
@@ -437,6 +495,7 @@ namespace LanguageCards.UI
 		private void search_Click(object sender, EventArgs e)
 		{
 			// Find the new items
+			ClearSearch();
 			var searchString = searchText.Text.ToLower().Trim();
 			foreach (ListViewItem item in cardList.Items)
 			{

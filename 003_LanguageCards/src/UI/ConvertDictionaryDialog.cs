@@ -71,7 +71,7 @@ namespace LanguageCards.UI
             // SelectedIndexChanged, whose handler fills the culture list that InitializeComboBoxes
             // then searches.
             this.InitializeComboBoxes();
-            excludeProperNouns.Checked = Properties.Settings.Default.ExcludeProperNouns;
+            excludeProperNouns.Checked = Properties.Settings.Default.ConvertDictionaryExcludeProperNouns;
             // Import stays disabled until loadSource_Click switches the prompter to Continue mode,
             // one of the conditions EnableDisableConvert requires.
             prompter.Text = "Please select a file to import";
@@ -455,7 +455,7 @@ namespace LanguageCards.UI
             Properties.Settings.Default.LastDictionaryConverter = ((IDictionaryConverter)converter.SelectedItem).GetType().FullName;
             Properties.Settings.Default.LastConverterCulture = ((DeckCulture)culture.SelectedItem).DisplayName;
             Properties.Settings.Default.LastConverterEncoding = (string)encoding.SelectedItem;
-            Properties.Settings.Default.ExcludeProperNouns = excludeProperNouns.Checked;
+            Properties.Settings.Default.ConvertDictionaryExcludeProperNouns = excludeProperNouns.Checked;
             Properties.Settings.Default.Save();
         }
     }

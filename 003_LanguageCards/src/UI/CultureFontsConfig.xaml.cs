@@ -175,6 +175,39 @@ namespace LanguageCards.UI
 
 		#endregion
 
+		#region OK and Cancel
+
+		private void ok_Click(object sender, RoutedEventArgs e)
+		{
+			ClickHostButton(true);
+		}
+
+		private void cancel_Click(object sender, RoutedEventArgs e)
+		{
+			ClickHostButton(false);
+		}
+
+		/// <summary>
+		/// Clicks the OK (accept) or Cancel button of the Windows Forms dialog whose ElementHost holds this
+		/// control, so that the dialog saves (OptionsDialog's OK calls Save) or restores its settings and closes.
+		/// </summary>
+		private void ClickHostButton(bool accept)
+		{
+			var source = PresentationSource.FromVisual(this) as System.Windows.Interop.HwndSource;
+			System.Windows.Forms.Control host = source != null ? System.Windows.Forms.Control.FromChildHandle(source.Handle) : null;
+			System.Windows.Forms.Form form = host != null ? host.FindForm() : null;
+			if (form != null)
+			{
+				System.Windows.Forms.IButtonControl button = accept ? form.AcceptButton : form.CancelButton;
+				if (button != null)
+				{
+					button.PerformClick();
+				}
+			}
+		}
+
+		#endregion
+
 		#endregion
 	}
 }

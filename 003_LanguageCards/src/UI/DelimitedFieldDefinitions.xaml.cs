@@ -62,7 +62,8 @@ namespace LanguageCards.UI
 		{
 			GridViewColumn column = new GridViewColumn()
 			{
-				Width = DefaultColumnWidth
+				Width = DefaultColumnWidth,
+				Header = bindingIndex
 			};
 			Binding binding = new Binding(string.Format("Values[{0}]", bindingIndex));
 			column.DisplayMemberBinding = binding;

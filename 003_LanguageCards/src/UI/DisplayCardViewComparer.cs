@@ -6,6 +6,21 @@ using LanguageCards;
 
 namespace LanguageCards.UI
 {
+    /// <summary>
+    /// What DisplayCardViewComparer sorts by; Index (the default) keeps the deck order.
+    /// </summary>
+    public enum DisplayCardViewCompare
+    {
+        Index = 0,
+        Frequency,
+        Word,
+        Translation,
+        AlternativeForm,
+        Mistakes,
+        Weighting,
+        SearchResult
+    }
+
     class DisplayCardViewComparer : IComparer, IComparer<DisplayCardView>
     {
         public DisplayCardViewCompare Compare { get; set; }

@@ -202,7 +202,6 @@ namespace LanguageCards.UI {
 			}
 			else {
 				wordTextBox.Text = string.Empty;
-				alternativeFormsDisplay.SetCard(null);
 				HasEnded = true;
 			}
 

@@ -22,9 +22,9 @@ namespace LanguageCards.UI
 		private void ok_Click(object sender, RoutedEventArgs e)
 		{
 			if (answer.Text != string.Empty && this.Card.Translation.ToLower().Contains(answer.Text.ToLower()))
-				this.DoCorrectAnswer();
+				this.DoCorrectAnswer(null);
 			else
-				this.DoWrongAnswer();
+				this.DoWrongAnswer(null);
 		}
 
 		protected override bool IsMultiChoiceVisible

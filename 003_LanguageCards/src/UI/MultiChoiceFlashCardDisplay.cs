@@ -112,7 +112,7 @@ namespace LanguageCards.UI
             var choiceCards = new List<Card>();
             choiceCards.AddRange(Choices.OrderBy(choiceCard => random.Next()));
             if (MaxChoicesShown != -1 && choiceCards.Count > MaxChoicesShown) choiceCards.RemoveRange(MaxChoicesShown, choiceCards.Count - MaxChoicesShown);
-            choiceCards.Insert(random.Next(choiceCards.Count), card);
+            choiceCards.Insert(random.Next(choiceCards.Count + 1), card);
 
             foreach (var choiceCard in choiceCards)
             {

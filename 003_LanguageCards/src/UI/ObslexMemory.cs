@@ -43,6 +43,7 @@ namespace LanguageCards.UI
         {
             IsMuted = false;
             alternativeForms.Dictionary = AlternativeFormsDictionary;
+            alternativeForms.ValueTemplateSelector = new AlternativeFormValueDataTemplateSelector();
             someAlternativeFormsHeader.ContextMenu = menu;
             noAlternativeFormsGrid.ContextMenu = menu;
             Dispatcher.ShutdownStarted += (shutdownSender, shutdownArgs) => SaveEnabledAlternativeForms();

@@ -10,6 +10,18 @@ using System.Windows.Controls;
 namespace LanguageCards.UI
 {
   /// <summary>
+  /// Prompt shows the prompt panel with the arrow, Continue the continue panel. Request and Success
+  /// are other names for the same two.
+  /// </summary>
+  public enum PrompterDisplayMode
+  {
+    Prompt,
+    Continue,
+    Request = Prompt,
+    Success = Continue
+  }
+
+  /// <summary>
   /// Interaction logic for Prompter.xaml
   /// </summary>
   public partial class Prompter : UserControl

@@ -10,7 +10,6 @@ using System.Windows.Input;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
 using IxdaLix.General;
-using IxdaLix.Threading;
 
 namespace LanguageCards.UI
 {
@@ -531,6 +530,7 @@ namespace LanguageCards.UI
 
         private void AbortWaitToSpeak()
         {
+            speechTimer.Stop();
             textToSpeak = null;
         }
 
@@ -549,6 +549,17 @@ namespace LanguageCards.UI
             if (!Menu.IsOpen)
                 gotFocus = false;
         }
+    }
+
+    /// <summary>
+    /// How and when the speech bar speaks its text automatically.
+    /// </summary>
+    public enum AutoSpeakMode
+    {
+        /// <summary>
+        /// The text is spoken after the speech delay each time TextToSpeak changes.
+        /// </summary>
+        AfterTextToSpeakChanged
     }
 
     /// <summary>
