@@ -117,14 +117,15 @@ namespace LanguageCards.Tests
             Assert.DoesNotContain(first, choices);
             game.CardSelector.Demote(first);
             game.CardSelector.Promote(first);
+            game.CardSelector.Promote(first);
 
             string gameFile = File("small.lcgame");
             Serialization.Save(game, gameFile);
             Game loaded = Game.LoadGameOrDeck(gameFile);
             Assert.False(loaded.UsesSharedDeck);
-            Assert.Equal(2, loaded.CardSelector.TotalTurns);
+            Assert.Equal(3, loaded.CardSelector.TotalTurns);
             Assert.Equal(1, loaded.CardSelector.Mistakes[first]);
-            Assert.Equal("Card score: 0", loaded.CardSelector.GetScore(first)[0]);
+            Assert.Equal("Card score: 1", loaded.CardSelector.GetScore(first)[0]);
 
             // The loaded game goes on with the two cards not seen yet, then ends.
             var rest = new[] { loaded.CardSelector.GetNext(new List<Card>()), loaded.CardSelector.GetNext(new List<Card>()) };

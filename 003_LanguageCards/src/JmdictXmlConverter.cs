@@ -74,7 +74,7 @@ namespace LanguageCards
                                         Card card = new Card(id, entryKanji ?? entryReading, entrySensesByXmlLang[englishXmlLang], deck);
                                         card.AlternativeForms[kanji] = entryKanji;
                                         card.AlternativeForms[reading] = entryReading;
-                                    AddAlternativeSensesToCard(entrySensesByXmlLang, card, alternativeTranslationFormsByXmlLang, deck);
+                                        AddAlternativeSensesToCard(entrySensesByXmlLang, card, alternativeTranslationFormsByXmlLang, deck);
                                         entryCards.Add(card);
                                     }
                                 }

@@ -93,16 +93,17 @@ namespace LanguageCards.UI
 		#region Methods
 
 		/// <summary>
-		/// Reads the file and shows its columns; the file is tab delimited if its first line holds a tab, else comma delimited.
+		/// Reads the file and shows its columns; the file is tab delimited if its first row (the first line that is not
+		/// a /* comment */) holds a tab, else comma delimited.
 		/// </summary>
 		/// <exception cref="FileFormatException">The rows of the file have unequal numbers of fields.</exception>
 		public new DialogResult ShowDialog()
 		{
 			StreamReader reader = Encoding != null ? new StreamReader(Stream, Encoding) : new StreamReader(Stream, true);
 			string text = reader.ReadToEnd();
-			int endOfFirstLine = text.IndexOf('\n');
-			string firstLine = endOfFirstLine >= 0 ? text.Substring(0, endOfFirstLine) : text;
-			Delimiter delimiter = firstLine.Contains('\t') ? Delimiter.Tab : Delimiter.Comma;
+			string firstRow = text.Split('\n').Select(line => line.TrimEnd('\r'))
+				.FirstOrDefault(line => !line.StartsWith("/*") && !line.EndsWith("*/")) ?? string.Empty;
+			Delimiter delimiter = firstRow.Contains('\t') ? Delimiter.Tab : Delimiter.Comma;
 
 			Values = new DelimitedValues(delimiter, new StringReader(text));
 			CultureDisplaySettings.GetIsolatedSettings(Culture).Update(fieldDefinitions);
