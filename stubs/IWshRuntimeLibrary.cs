@@ -2,8 +2,8 @@
  * Stand-in for the Windows Script Host COM interop IWshRuntimeLibrary (wshom.ocx), which cannot be
  * referenced in this build. Only what IxdaLix.General.Shortcut calls is here: CreateShortcut and
  * the TargetPath, Arguments and IconLocation of the shortcut, and Save, which writes the shortcut
- * file at its path as plain text (target, arguments and icon, one per line) instead of a binary
- * Windows shell link.
+ * file at its path as plain text (a [Shortcut] line, then TargetPath=, Arguments= and
+ * IconLocation= lines) instead of a binary Windows shell link.
  */
 using System.IO;
 
