@@ -250,6 +250,8 @@ namespace LanguageCards.Tests
                 Assert.Equal(DeckSourceType.DeckFile, temporary.Type);
                 Assert.Equal(DeckSourceType.CardGameDeckFile, named.Type);
                 Assert.Equal(2, temporary.Load().Cards.Count);
+                // A name typed relative to the current folder is held with its full path, as shortcuts and the other programs need.
+                Assert.Equal(Path.Combine(Directory.GetCurrentDirectory(), "animals.lcdeck"), new DeckSource("animals.lcdeck").FileName);
                 Assert.Throws<ArgumentException>(() => DeckSource.FromArguments(new[] { "LCCardShow.exe" }));
                 Assert.Throws<ArgumentException>(() => DeckSource.FromArguments(new[] { "LCCardShow.exe", "a.lcdeck", "b.lcdeck" }));
             }

@@ -151,7 +151,7 @@ namespace LanguageCards.Tests
         }
 
         [Fact]
-        public void GenerateDictionarySetDialogLoadsATemplateAndSavesOneThatLoadsBack()
+        public void GenerateDictionarySetDialogLoadsATemplateAndSavesOneThatLoadsBackWithItsWeightings()
         {
             string templateFileName = Path.Combine(folder, "dictionary.lcdeck");
             string savedFileName = Path.Combine(folder, "saved.lcgame");
@@ -163,9 +163,13 @@ namespace LanguageCards.Tests
                 Find<Button>(dialog, "loadDictionary").PerformClick();
                 Assert.True(Find<Label>(dialog, "dictionaryLoadedLabel").Visible);
 
-                // Generate needs WPF fonts; the list gets the cards it would show, and two of them are chosen.
+                // Generate needs WPF fonts; the list gets the cards it would show, with weightings, and two of them are chosen.
                 var cardList = Find<CardSearchList>(dialog, "cardList");
-                cardList.SetCardViews(GameCardView.GetCardViews(Game.LoadGameOrDeck(templateFileName), true));
+                Game generated = Game.LoadGameOrDeck(templateFileName);
+                generated.CardWeightings[generated.Cards[1]] = 4;
+                generated.CardWeightings[generated.Cards[2]] = 7;
+                cardList.SetCardViews(GameCardView.GetCardViews(generated, true));
+                Find<CheckBox>(dialog, "saveWeightings").Checked = true;
                 cardList.SetCardRange(new CardRange(1, 2, new CardRange.Exclusion[0]));
                 Button saveTemplate = Find<Button>(dialog, "saveTemplate");
                 saveTemplate.Enabled = true;
@@ -177,6 +181,7 @@ namespace LanguageCards.Tests
             Assert.Equal("fr", saved.Culture.Name);
             Assert.Equal(new[] { "chien", "chapeau" }, saved.Cards.Select(card => card.Word).OrderByDescending(word => word));
             Assert.Equal("chapeaux", saved.Deck.Cards.Single(card => card.Word == "chapeau").AlternativeForms.Values.Single());
+            Assert.Equal(new[] { 4, 7 }, new[] { "chien", "chapeau" }.Select(word => saved.CardWeightings[saved.Cards.Single(card => card.Word == word)]));
         }
     }
 }

@@ -31,11 +31,14 @@ namespace LanguageCards
 
         private DeckSource(string fileName, bool isTemporary)
         {
-            this.FileName = fileName;
+            this.FileName = Path.GetFullPath(fileName);
             this.IsTemporary = isTemporary;
             this.Type = Path.GetExtension(fileName).ToLower() == ".lcgame" ? DeckSourceType.CardGameDeckFile : DeckSourceType.DeckFile;
         }
 
+        /// <summary>
+        /// Gets the full path of the file, which finds it from any folder.
+        /// </summary>
         public string FileName { get; private set; }
 
         public DeckSourceType Type { get; private set; }

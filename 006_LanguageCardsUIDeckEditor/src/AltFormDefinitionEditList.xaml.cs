@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
 using System.Windows.Controls;
 using Microsoft.VisualBasic;
 
@@ -32,14 +34,18 @@ namespace LanguageCards.UI.DeckEditor
             return definition;
         }
         /// <summary>
-        /// Asks for a new name of the selected definition.
+        /// Asks for a new name of the selected definition; a name that another definition has is refused.
         /// </summary>
         public void Rename()
         {
             AltFormDefinitionViewModel definition = (AltFormDefinitionViewModel)this.SelectedItem;
             string name = Interaction.InputBox("Name of the alternative form:", "Alternative Form", definition.Name);
             if (name.Length > 0)
-                definition.Name = name;
+                if (this.Definitions.Any(other => other != definition && other.Name == name))
+                    MessageBox.Show(string.Format("Another alternative form is already named \"{0}\".", name), "Alternative Form",
+                        MessageBoxButton.OK, MessageBoxImage.Warning);
+                else
+                    definition.Name = name;
         }
         /// <summary>
         /// Removes the selected definition.

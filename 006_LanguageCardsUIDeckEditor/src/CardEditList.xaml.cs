@@ -176,10 +176,11 @@ namespace LanguageCards.UI.DeckEditor
                 card.Index = index++;
         }
         /// <summary>
-        /// Adds an empty card at the end, selects it and, in the cards view, puts the cursor into its word.
+        /// Adds an empty card at the end (after the grid's edit is kept), selects it and, in the cards view, puts the cursor into its word.
         /// </summary>
         public CardViewModel AddCard()
         {
+            this.cardsGrid.CommitEdit(DataGridEditingUnit.Row, true);
             CardViewModel card = new CardViewModel { Word = string.Empty, Translation = string.Empty };
             this.AddCard(card);
             this.SelectCards(new[] { card });
@@ -297,6 +298,15 @@ namespace LanguageCards.UI.DeckEditor
         private void AlternativeFormDefinition_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             this.UpdateAlternativeFormColumns();
+        }
+        private void cardsGrid_CopyCanExecute(object sender, CanExecuteRoutedEventArgs e)
+        {
+            e.CanExecute = ApplicationCommands.Copy.CanExecute(e.Parameter, this);
+            e.Handled = true;
+        }
+        private void cardsGrid_CopyExecuted(object sender, ExecutedRoutedEventArgs e)
+        {
+            ApplicationCommands.Copy.Execute(e.Parameter, this);
         }
         private void cardItem_PreviewGotKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
         {

@@ -725,7 +725,10 @@ namespace LanguageCards.UI.DeckEditor
         {
             CardViewModel[] cards = CardViewModel.FromClipboard();
             foreach (CardViewModel card in cards)
+            {
                 this.cardsList.AddCard(card);
+                card.PropertyChanged += new PropertyChangedEventHandler(this.Card_PropertyChanged);
+            }
             this.cardsList.SelectCards(cards);
         }
         private void Paste_CanExecute(object sender, CanExecuteRoutedEventArgs e)

@@ -351,6 +351,14 @@ namespace LanguageCards.UI
                     }
                     finalDeck.AddRange(CardView.GetCards(this.cardList.SelectedCardViews));
                     Game finalDictionary = Game.WrapDeck(finalDeck, true);
+                    if (this.saveWeightings.Checked)
+                    {
+                        // The chosen cards keep the weightings that Generate gave them.
+                        foreach (ICardView cardView in this.cardList.SelectedCardViews)
+                        {
+                            finalDictionary.CardWeightings[cardView.Card] = cardView.Weighting;
+                        }
+                    }
 
                     try
                     {

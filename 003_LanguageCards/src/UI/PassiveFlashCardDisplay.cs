@@ -37,6 +37,7 @@ namespace LanguageCards.UI {
 		// Cards shown so far; position is the index of the one on display.
 		readonly List<Card> history = new List<Card>();
 		int position = -1;
+		bool showingCard;
 
 		// Cards the current run may still draw, and how many it has left to show.
 		List<Card> unshown = new List<Card>();
@@ -72,8 +73,9 @@ namespace LanguageCards.UI {
 			get { return position > 0; }
 		}
 
+		// A card on display always has a next step: the next card, or the end of the run.
 		public bool HasNext {
-			get { return position < history.Count - 1 || remaining > 0 || (Loop && history.Count > 0); }
+			get { return showingCard || remaining > 0 || (Loop && history.Count > 0); }
 		}
 
 		/// <summary>
@@ -162,6 +164,7 @@ namespace LanguageCards.UI {
 
 		void Show(Card card) {
 			switchTimer.Stop();
+			showingCard = card != null;
 			wordTextBlock.Text = card == null ? string.Empty : card.Word;
 			translationTextBlock.Text = card == null ? string.Empty : card.Translation;
 			ShowTranslation(card != null && TranslationDelay <= TimeSpan.Zero);

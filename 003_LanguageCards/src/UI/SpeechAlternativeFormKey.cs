@@ -10,7 +10,7 @@ namespace LanguageCards.UI
     /// </summary>
     public class SpeechAlternativeFormKey : AlternativeFormKey
     {
-        private bool isEnabled = true;
+        private bool isEnabled;
         private Speech speech;
 
         /// <summary>
@@ -28,7 +28,7 @@ namespace LanguageCards.UI
         }
 
         /// <summary>
-        /// Whether the voice speaks each card's word as the card is shown.
+        /// Whether the voice speaks each card's word as the card is shown; a new key starts disabled, until its sound button enables it.
         /// </summary>
         public bool IsEnabled
         {
