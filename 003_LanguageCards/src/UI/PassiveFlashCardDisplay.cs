@@ -75,7 +75,7 @@ namespace LanguageCards.UI {
 
 		// A card on display always has a next step: the next card, or the end of the run.
 		public bool HasNext {
-			get { return showingCard || remaining > 0 || (Loop && history.Count > 0); }
+			get { return showingCard; }
 		}
 
 		/// <summary>
