@@ -23,7 +23,7 @@ namespace IxdaLix.General
             }
             if (x != null && y == null)
             {
-                return -1;
+                return 1;
             }
             if (x == null && y == null)
             {

@@ -285,9 +285,10 @@ namespace IxdaLix.General {
             /// This method is not thread-safe.
             /// </remarks>
             public void SpeakNow() {
-                // Null or empty text and stopped items are ignored. The prompt is kept so that
-                // Stop can cancel it and the completion handler can recognise it.
-                if (!Stopped && !string.IsNullOrEmpty(Text))
+                // Null or empty text, stopped items and items already speaking are ignored, so an
+                // item that both a pool thread and the worker reach is spoken once. The prompt is
+                // kept so that Stop can cancel it and the completion handler can recognise it.
+                if (!Stopped && synthesizer == null && !string.IsNullOrEmpty(Text))
                     if ((this.synthesizer = this.Speech.PrepareSynthesizer(synthesizer_SpeakCompleted)) != null)
                         prompt = synthesizer.SpeakAsync(Text);
             }

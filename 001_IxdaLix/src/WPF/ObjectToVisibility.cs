@@ -17,7 +17,8 @@ namespace IxdaLix.WPF
             bool hidden;
             if (parameter != null)
             {
-                hidden = (bool)parameter;
+                // A parameter given in markup arrives as a string such as "True".
+                hidden = System.Convert.ToBoolean(parameter);
             }
             else
             {
