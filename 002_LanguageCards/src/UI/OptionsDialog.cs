@@ -260,6 +260,15 @@ namespace LanguageCards.UI
             // Only the OK path calls Save, so font choices made before Cancel are never saved.
             cultureFontsConfig1.Save();
         }
+
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            // The title bar's close button also ends the dialog with Cancel, without a click on
+            // Cancel, so the settings the bindings have written are restored here as well.
+            if (DialogResult != DialogResult.OK)
+                settingsCache.Restore(LanguageCards.Properties.Settings.Default);
+            base.OnFormClosed(e);
+        }
         
 
         #endregion
