@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using IxdaLix.General;
 using LanguageCards;
@@ -49,6 +50,37 @@ namespace LanguageCards.Tests
             finally
             {
                 System.IO.File.Delete(program);
+            }
+        }
+
+        [Fact]
+        public void ProgramSaveThatCannotReplaceTheFileCanBeDoneAgain()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "core-rules-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            try
+            {
+                string fileName = Path.Combine(folder, "study.lcprog");
+                using (Program program = Program.Create(fileName))
+                {
+                    program.Save();
+                    program.AddDeck(CoreTests.MakeDeck(2));
+                    // Another program holds the file.
+                    using (new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.None))
+                    {
+                        Assert.Throws<IOException>(() => program.Save());
+                    }
+                    Assert.Equal(new[] { fileName }, Directory.GetFiles(folder));
+                    program.Save();
+                }
+                using (Program program = Program.Load(fileName))
+                {
+                    Assert.Equal(2, program.Decks.Single().Cards.Count);
+                }
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
             }
         }
 
@@ -118,6 +150,36 @@ namespace LanguageCards.Tests
             Assert.Equal(workingCards.OrderBy(c => c.Word), cloneCards.OrderBy(c => c.Word));
 
             Assert.Throws<ArgumentException>(() => game.BindToSelection(new CardRange(0, 4, deck), new WorkingSet(5)));
+        }
+
+        [Fact]
+        public void NestedWorkingSetKeepsACardThatLeavesTheOuterCircleWhenNotDiscarding()
+        {
+            Deck deck = CoreTests.MakeDeck(8);
+            var game = new Game();
+            game.BindToCards(deck, false, new CardWeightings(deck.Cards));
+            var nestedSet = new NestedWorkingSet(5, 7);
+            game.BindToSelection(new CardRange(0, 7, deck), nestedSet);
+
+            // Three times at the top inner score take the card to the top outer score, out of the outer circle.
+            Card card = nestedSet.GetNext(new List<Card>());
+            for (int round = 0; round < 3; round++)
+            {
+                for (int i = 0; i < 5; i++)
+                {
+                    nestedSet.Demote(card);
+                }
+                for (int i = 0; i < 4; i++)
+                {
+                    nestedSet.Promote(card);
+                }
+            }
+
+            // Not discarded, it goes back among the other cards (or straight back into the outer circle).
+            Func<string, IEnumerable<Card>> cards = name => ((ReferenceList<Card>)nestedSet.GetType()
+                .GetProperty(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(nestedSet)).Dereferenced;
+            Assert.Contains(card, cards("OuterCards").Concat(cards("OtherCards")));
+            Assert.Equal(deck.Cards.Count, cards("OuterCards").Concat(cards("OtherCards")).Distinct().Count());
         }
     }
 }

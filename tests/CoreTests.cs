@@ -79,6 +79,14 @@ namespace LanguageCards.Tests
                 Assert.True(game.UsesSharedDeck);
                 Assert.Same(deck, game.Deck);
                 Assert.IsType<WorkingSet>(game.CardSelector);
+
+                // A game taken out of the program keeps its progress apart from the program's game.
+                game.CardSelector.Promote(game.CardSelector.GetNext(new List<Card>()));
+                Game unshared = game.UnshareDeck();
+                Assert.False(unshared.UsesSharedDeck);
+                unshared.CardSelector.Promote(unshared.CardSelector.GetNext(new List<Card>()));
+                Assert.Equal(2, unshared.CardSelector.TotalTurns);
+                Assert.Equal(1, game.CardSelector.TotalTurns);
             }
         }
 
@@ -101,6 +109,14 @@ namespace LanguageCards.Tests
             Assert.Equal(2, loaded.Cards[1].Frequency);
             Assert.Equal("m", loaded.Cards[0].AlternativeForms[loaded.AlternativeFormDefinitions[0]]);
             Assert.Equal("words", loaded.Cards[1].AlternativeForms[loaded.AlternativeFormDefinitions[1]]);
+
+            // A card read on its own has no deck for its forms: they are read past.
+            var stream = new MemoryStream();
+            Serialization.Write(deck.Cards[0], stream);
+            stream.Position = 0;
+            Card card = Serialization.Read<Card>(stream);
+            Assert.Equal("translation0", card.Translation);
+            Assert.Empty(card.AlternativeForms);
         }
 
         [Fact]
@@ -188,10 +204,13 @@ namespace LanguageCards.Tests
             var elements = new Deck(new CultureInfo("ja"));
             elements.Add(new Card(1, "日", "sun", elements));
             elements.Add(new Card(2, "本", "book", elements));
-            var generator = new DictionaryTemplateGenerator(Game.WrapDeck(dictionary, true), Game.WrapDeck(elements, true));
+            Game dictionaryGame = Game.WrapDeck(dictionary, true);
+            dictionaryGame.CardWeightings[dictionary.Cards[0]] = 5;
+            var generator = new DictionaryTemplateGenerator(dictionaryGame, Game.WrapDeck(elements, true));
 
             generator.Generate(false, true, 2);
             Game template = generator.Generate(false, true, 2);
+            Assert.Equal(5, template.CardWeightings[template.Deck.Cards.Single(c => c.Word == "日本")]);
 
             Assert.Equal(new[] { "日本", "本日" }, template.Deck.Cards.Select(c => c.Word).OrderBy(w => w));
             Assert.Equal(13, template.Deck.Cards.Single(c => c.Word == "日本").Frequency);

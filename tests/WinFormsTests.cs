@@ -110,6 +110,13 @@ namespace LanguageCards.Tests
                 Assert.Equal(new[] { 0, -1, 0 }, items.Select(item => item.StateImageIndex));
                 var foundItems = (List<ListViewItem>)typeof(CardSearchList).GetField("foundItems", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(list);
                 Assert.Equal(new[] { items[0], items[2] }, foundItems);
+
+                // Sorted by word, a range still selects the cards by their place in the deck.
+                var cardList = Find<ListView>(list, "cardList");
+                typeof(ListView).GetMethod("OnColumnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(cardList, new object[] { new ColumnClickEventArgs(1) });
+                Assert.Equal("chapeau", cardList.Items[0].SubItems[1].Text);
+                list.SetCardRange(new CardRange(0, 0, new CardRange.Exclusion[0]));
+                Assert.Equal("chat", list.SelectedCardViews.Single().Card.Word);
             }
         }
 

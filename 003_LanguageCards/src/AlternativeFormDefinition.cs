@@ -24,7 +24,7 @@ namespace LanguageCards {
 		}
 
 		public override bool Equals(object obj) {
-			return obj != null && (obj as AlternativeFormDefinition).ToString() == this.ToString();
+			return obj is AlternativeFormDefinition && obj.ToString() == this.ToString();
 		}
 
 		public override string ToString() {

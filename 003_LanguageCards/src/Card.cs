@@ -239,22 +239,22 @@ namespace LanguageCards
             this.alternativeFormsByID.Clear();
             this.AlternativeForms.Clear();
 
-            // Forms are read only when a deck is present, because each DefIdx is resolved against
-            // the deck's definition list.
+            while (reader.Name == "AltForm")
+            {
+                // DefIdx is taken from the attribute, then MoveToContent returns the reader to
+                // the element so its text can be read, which also advances to the next
+                // sibling.
+                reader.MoveToAttribute("DefIdx");
+                int index = int.Parse(reader.Value);
+                reader.MoveToContent();
+                string form = reader.ReadElementContentAsString();
+                this.alternativeFormsByID.Add(index, form);
+            }
+
+            // The forms are always read past, but kept only when a deck is present, because each
+            // DefIdx is resolved against the deck's definition list.
             if (this.Deck != null)
             {
-                while (reader.Name == "AltForm")
-                {
-                    // DefIdx is taken from the attribute, then MoveToContent returns the reader to
-                    // the element so its text can be read, which also advances to the next
-                    // sibling.
-                    reader.MoveToAttribute("DefIdx");
-                    int index = int.Parse(reader.Value);
-                    reader.MoveToContent();
-                    string form = reader.ReadElementContentAsString();
-                    this.alternativeFormsByID.Add(index, form);
-                }
-
                 foreach (var kvp in this.alternativeFormsByID)
                 {
                     // Each stored index is turned back into a definition by position; for example,

@@ -137,12 +137,13 @@ namespace LanguageCards
 								}
 							}
 
+							// A syllable with no vowel, such as "m2", is kept without a mark.
 							if (vowelIndex != -1)
 							{
 								pronunciation = pronunciation.Substring(0, vowelIndex) + GetDiacritic(pronunciation[vowelIndex], number) + pronunciation.Substring(vowelIndex + 1, pronunciation.Length - vowelIndex - 1);
-								sb.Append(pronunciation);
-								sb.Append(" ");
 							}
+							sb.Append(pronunciation);
+							sb.Append(" ");
 						}
 						else
 						{

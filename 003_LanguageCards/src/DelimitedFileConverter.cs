@@ -157,8 +157,8 @@ namespace LanguageCards {
 				!string.IsNullOrEmpty(row.Values[fieldColumns[DelimitedFieldDefinitionType.Frequency]]) &&
 				// is this value an integer
 				int.TryParse(row.Values[fieldColumns[DelimitedFieldDefinitionType.Frequency]], out frequency) &&
-				// is the existing frequency larger than the new one just parsed
-				(frequency < card.Frequency) &&
+				// is the existing frequency larger than the new one just parsed, or not set (zero)
+				(frequency < card.Frequency || card.Frequency == 0) &&
 				// is the new frequency valid (non-zero)
 				(frequency != 0))
 				card.Frequency = frequency;
@@ -192,7 +192,7 @@ namespace LanguageCards {
 		/// </summary>
 		private DialogResult ShowDialog(CultureInfo culture, Stream inStream, Encoding encoding, out IList<DelimitedFieldDefinition> definitions, out DelimitedValues values) {
 			using (var dialog = new DelimitedValuesConverterDialog() { Stream = inStream, Culture = culture, Encoding = encoding }) {
-				var result = dialog.ShowDialog();
+				var result = dialog.ShowDialog(owner);
 				if (result == DialogResult.OK) {
 					definitions = dialog.Definitions;
 					values = dialog.Values;

@@ -48,7 +48,7 @@ namespace LanguageCards
                 }
                 else
                 {
-                    weightings.Add(0);
+                    weightings.Add(word.Weighting);
                 }
             }
             Game game = new Game();

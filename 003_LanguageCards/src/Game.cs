@@ -279,8 +279,8 @@ namespace LanguageCards
     public Game UnshareDeck()
     {
       var game = Serialization.Clone(this);
-      game.BindToCards(Deck, false, CardWeightings);
-      game.BindToSelection(CardRange, CardSelector);
+      game.BindToCards(Deck, false, game.CardWeightings);
+      game.BindToSelection(game.CardRange, game.CardSelector);
       game.Name = Name;
       return game;
     }

@@ -183,9 +183,9 @@ namespace LanguageCards
         private Card ReplaceOuterCard(Card card)
         {
             this.OuterCards.Dereferenced.Remove(card);
-            if (this.DiscardCards)
+            if (!this.DiscardCards)
             {
-                this.OtherCards.Dereferenced.Remove(card);
+                this.OtherCards.Dereferenced.Add(card);
             }
 
             if (this.OtherCards.Count > 0)

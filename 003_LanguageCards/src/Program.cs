@@ -52,7 +52,16 @@ namespace LanguageCards
             {
                 File.Copy(fileName, tmp, true);
                 tempFile = new FileStream(tmp, FileMode.Open, FileAccess.ReadWrite, FileShare.None);
-                Read(tempFile);
+                try
+                {
+                    Read(tempFile);
+                }
+                catch
+                {
+                    // No caller gets this program to dispose, so the working copy is released here.
+                    Dispose();
+                    throw;
+                }
             }
             else
             {
@@ -160,14 +169,20 @@ namespace LanguageCards
             while (File.Exists(tempName));
 
             // The chosen file is overwritten only from a full copy already on disk beside it,
-            // which is then removed.
-            File.Copy(fileName, tempName);
-            File.Copy(tempName, this.fileName, true);
-            File.Delete(tempName);
-
-            // The working copy is reopened under its same temporary name, so later saves and
-            // disposal still use it.
-            tempFile = new FileStream(fileName, FileMode.Open, FileAccess.ReadWrite, FileShare.None);
+            // which is then removed, also when a copy fails.
+            try
+            {
+                File.Copy(fileName, tempName);
+                File.Copy(tempName, this.fileName, true);
+            }
+            finally
+            {
+                // The working copy is reopened under its same temporary name, so later saves and
+                // disposal still use it.
+                tempFile = new FileStream(fileName, FileMode.Open, FileAccess.ReadWrite, FileShare.None);
+                if (File.Exists(tempName))
+                    File.Delete(tempName);
+            }
         }
 
         public static Uri GetDeckUri(int deckIndex)
@@ -312,10 +327,11 @@ namespace LanguageCards
 
         public void Dispose()
         {
-            // Safe to call more than once, since the stream is dropped after closing.
+            // Safe to call more than once, since the stream is dropped after closing and deleting.
             if (tempFile != null)
             {
                 tempFile.Close();
+                File.Delete(tempFile.Name);
                 tempFile = null;
             }
         }

@@ -446,8 +446,9 @@ namespace LanguageCards.UI
 		public void SetCardRange(CardRange cardRange)
 		{
 			cardList.SelectedIndices.Clear();
-			// Removes sorting and treats the returned indices as positions in Items.
-			cardList.ListViewItemSorter = null;
+			// Sorts by the index column, the original order, so the returned indices are positions
+			// in Items.
+			cardList.ListViewItemSorter = new CardComparer(CardComparer.CompareField.Index, false);
 			foreach (var index in cardRange.GetCardIndices())
 			{
 				cardList.Items[index].Selected = true;

@@ -327,6 +327,7 @@ namespace LanguageCards.UI
         public void SetCardViews(IEnumerable<ICardView> cardViews)
         {
             CardViews.Clear();
+            selectedCardViews.Clear();
             RemoveAlternativeFormColumns();
 
             if (cardViews != null && cardViews.Any(delegate(ICardView cardView) { return cardView.Card.Frequency != 0; }))

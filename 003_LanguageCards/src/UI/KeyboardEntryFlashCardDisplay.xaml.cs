@@ -21,7 +21,12 @@ namespace LanguageCards.UI
 
 		private void ok_Click(object sender, RoutedEventArgs e)
 		{
-			if (answer.Text != string.Empty && this.Card.Translation.ToLower().Contains(answer.Text.ToLower()))
+			// The answer is right when it is the whole translation or one whole meaning of it, not
+			// when it is only a fragment of one.
+			string typed = answer.Text.Trim();
+			if (typed != string.Empty && this.Card.Translation.Split(new[] { DictionaryConverter.DuplicateCardDelimiter, "/", ",", ";" }, StringSplitOptions.None)
+				.Concat(new[] { this.Card.Translation })
+				.Any(meaning => string.Equals(meaning.Trim(), typed, StringComparison.CurrentCultureIgnoreCase)))
 				this.DoCorrectAnswer(null);
 			else
 				this.DoWrongAnswer(null);

@@ -111,7 +111,8 @@ namespace LanguageCards.UI
 
             var choiceCards = new List<Card>();
             choiceCards.AddRange(Choices.OrderBy(choiceCard => random.Next()));
-            if (MaxChoicesShown != -1 && choiceCards.Count > MaxChoicesShown) choiceCards.RemoveRange(MaxChoicesShown, choiceCards.Count - MaxChoicesShown);
+            // The card itself is one of the choices shown, so at most MaxChoicesShown - 1 others are.
+            if (MaxChoicesShown != -1 && choiceCards.Count >= MaxChoicesShown) choiceCards.RemoveRange(MaxChoicesShown - 1, choiceCards.Count - MaxChoicesShown + 1);
             choiceCards.Insert(random.Next(choiceCards.Count + 1), card);
 
             foreach (var choiceCard in choiceCards)

@@ -85,6 +85,7 @@ namespace LanguageCards.UI
                 key.PropertyChanged -= Key_PropertyChanged;
             }
             AlternativeFormsDictionary.Clear();
+            alternativeFormsEnabled.Clear();
             menu.Items.Clear();
             alternativeFormMenuItems.Clear();
             speechMenuItem = null;

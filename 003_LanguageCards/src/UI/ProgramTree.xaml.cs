@@ -283,9 +283,10 @@ namespace LanguageCards.UI
             }
         }
 
-        void Games_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
+        internal void Games_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
             RefreshGameViewModels();
+            OnPropertyChanged("SummaryText");
         }
 
         public Run Run { get; private set; }
@@ -389,6 +390,9 @@ namespace LanguageCards.UI
 
         private void RefreshRunViewModels()
         {
+            // The view models replaced here stop following their runs' games.
+            foreach (RunViewModel runViewModel in Runs)
+                runViewModel.Run.Games.CollectionChanged -= runViewModel.Games_CollectionChanged;
             Runs.Clear();
             foreach (Run run in Program.Runs)
             {

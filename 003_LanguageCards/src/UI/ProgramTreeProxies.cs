@@ -30,14 +30,16 @@ namespace LanguageCards.UI
 		public RunProxy(Run run)
 		{
 			this.Run = run;
-			// Any change to the run's games rebuilds every game proxy. The handler is never
-			// removed, so the run keeps this proxy alive.
-			this.Run.Games.CollectionChanged += delegate(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
-			{
-				this.RefreshGameProxies();
-			};
+			// Any change to the run's games rebuilds every game proxy. The runs level removes the
+			// handler when it replaces this proxy.
+			this.Run.Games.CollectionChanged += this.Games_CollectionChanged;
 
 			this.Games = new ObservableCollection<GameProxy>();
+			this.RefreshGameProxies();
+		}
+
+		internal void Games_CollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
+		{
 			this.RefreshGameProxies();
 		}
 
@@ -85,6 +87,8 @@ namespace LanguageCards.UI
 
 		private void RefreshRunProxies()
 		{
+			foreach (RunProxy runProxy in this.Runs)
+				runProxy.Run.Games.CollectionChanged -= runProxy.Games_CollectionChanged;
 			this.Runs.Clear();
 			foreach (Run run in this.Program.Runs)
 				this.Runs.Add(new RunProxy(run));

@@ -16,7 +16,7 @@ namespace LanguageCards.UI
 			// A runs level and a run both get the grouping style, while the decks level and decks
 			// get plain styles; TryFindResource returns null when a key is missing, leaving the
 			// item unstyled.
-			if (item is RunProxy || (item is ProgramLevel && !((ProgramLevel)item).IsRuns))
+			if (item is RunProxy || (item is ProgramLevel && ((ProgramLevel)item).IsRuns))
 				return (Style)element.TryFindResource("groupingTreeViewItem");
 
 			else if (item is GameProxy)

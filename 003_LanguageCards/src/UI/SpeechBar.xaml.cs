@@ -277,7 +277,8 @@ namespace LanguageCards.UI
         {
             var speechBar = (SpeechBar)d;
             var value = (int)e.NewValue;
-            speechBar.speechTimer.Interval = value;
+            // A timer takes no zero interval, so no delay speaks after 1 ms.
+            speechBar.speechTimer.Interval = Math.Max(value, 1);
         }
 
         #endregion
@@ -369,8 +370,10 @@ namespace LanguageCards.UI
 
         private void speechTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
+            // AbortWaitToSpeak may clear the text after the timer has already elapsed.
             string textToSpeak_ = textToSpeak;
-            Speak(textToSpeak_);
+            if (!String.IsNullOrEmpty(textToSpeak_))
+                Speak(textToSpeak_);
         }
 
         private void Dispatcher_ShutdownStarted(object sender, EventArgs e)
@@ -384,6 +387,10 @@ namespace LanguageCards.UI
 
         private void speechBar_Loaded(object sender, RoutedEventArgs e)
         {
+            // Loaded comes again each time the bar is shown anew; the voices are listed once.
+            foreach (Control item in Menu.Items)
+                if (item.Tag is VoiceInfo)
+                    return;
             var insertionIndex = Menu.Items.Count;
             bool installedVoiceFound = false;
             foreach (var installedVoice in IxdaLix.General.Speech.GetInstalledVoices(null))

@@ -274,6 +274,10 @@ namespace LanguageCards.UI
                 if (exception == null)
                     this.Dispatcher.BeginInvoke(new Action(delegate
                     {
+                        // Checked again here, on the thread that cancels: the text may have
+                        // been edited since the check above.
+                        if (arguments.Cancelled)
+                            return;
                         this.Text = arguments.Result;
                         UpdateTextBinding();
                         if (!string.IsNullOrEmpty(this.Text))
@@ -284,7 +288,8 @@ namespace LanguageCards.UI
                 else
                     this.Dispatcher.BeginInvoke(new Action(delegate
                     {
-                        SetCurrentState(TranslateState.Error, exception);
+                        if (!arguments.Cancelled)
+                            SetCurrentState(TranslateState.Error, exception);
                     }));
             }
         }
@@ -293,7 +298,8 @@ namespace LanguageCards.UI
             if (BindingOperations.IsDataBound(this, TextBox.TextProperty))
             {
                 Binding binding = BindingOperations.GetBinding(this, TextBox.TextProperty);
-                if (binding.Mode == BindingMode.TwoWay || binding.Mode == BindingMode.OneWayToSource)
+                // A text box's Text binds two-way by default.
+                if (binding.Mode == BindingMode.TwoWay || binding.Mode == BindingMode.OneWayToSource || binding.Mode == BindingMode.Default)
                 {
                     BindingExpressionBase bindingBase = BindingOperations.GetBindingExpressionBase(this, TextBox.TextProperty);
                     bindingBase.UpdateSource();
@@ -313,6 +319,7 @@ namespace LanguageCards.UI
         }
         private void AbortTranslation()
         {
+            translateTimer.Stop();
             if (currentWorkerArguments != null)
                 currentWorkerArguments.Cancelled = true;
         }
