@@ -111,6 +111,10 @@ namespace LanguageCards.UI.PassiveFlashCards
                 {
                     MessageBox.Show(ex.Message, "Error", MessageBoxButton.OK, MessageBoxImage.Hand);
                 }
+                catch (System.UnauthorizedAccessException ex)
+                {
+                    MessageBox.Show(ex.Message, "Error", MessageBoxButton.OK, MessageBoxImage.Hand);
+                }
             }
             finally
             {

@@ -107,7 +107,11 @@ namespace LanguageCards.UI.PassiveFlashCards
                 {
                     hadError = true;
                 }
-                // Only these three exception types are reported; any other escapes the handler.
+                catch (UnauthorizedAccessException)
+                {
+                    hadError = true;
+                }
+                // Only these four exception types are reported; any other escapes the handler.
                 // The single message is shown after the catch blocks, whichever type was caught.
                 if (hadError)
                 {
@@ -186,7 +190,7 @@ namespace LanguageCards.UI.PassiveFlashCards
         private bool Configure()
         {
             // Cleared so this window cannot cover the modal dialog. On OK, RefreshSettings sets it
-            // again from KeepOnTop.
+            // again from KeepOnTop; on cancel, the else below does.
             Topmost = false;
             var window = new ConfigurationWindow
             {
@@ -206,6 +210,10 @@ namespace LanguageCards.UI.PassiveFlashCards
                 UpdateTitle();
                 RefreshSettings();
                 StartShow();
+            }
+            else
+            {
+                Topmost = Settings.Default.KeepOnTop;
             }
             return doConfigure;
         }

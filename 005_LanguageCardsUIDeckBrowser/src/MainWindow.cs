@@ -92,6 +92,10 @@ namespace LanguageCards.UI.DeckBrowser
             {
                 System.Windows.MessageBox.Show(e.Message, "Error", MessageBoxButton.OK, MessageBoxImage.Error);
             }
+            catch (UnauthorizedAccessException e)
+            {
+                System.Windows.MessageBox.Show(e.Message, "Error", MessageBoxButton.OK, MessageBoxImage.Error);
+            }
             finally
             {
                 Mouse.OverrideCursor = null;
@@ -120,6 +124,10 @@ namespace LanguageCards.UI.DeckBrowser
                     Dialogs.ShowException(ex);
                 }
                 catch (IOException ex)
+                {
+                    Dialogs.ShowException(ex);
+                }
+                catch (UnauthorizedAccessException ex)
                 {
                     Dialogs.ShowException(ex);
                 }

@@ -215,6 +215,11 @@ namespace LanguageCards.UI.DeckEditor
                     MessageBox.Show(e.Message, "Error", MessageBoxButton.OK, MessageBoxImage.Error);
                     return;
                 }
+                catch (UnauthorizedAccessException e)
+                {
+                    MessageBox.Show(e.Message, "Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                    return;
+                }
                 this.LoadDeck(filename, deck);
             }
             finally
