@@ -19,8 +19,8 @@ namespace LanguageCards.UI
 
             toolTipPanel.DataContext = this;
 
-            var gameStatisticsBinding = new Binding { Source = image, Path = new PropertyPath("Source"), Mode = BindingMode.OneWay };
-            BindingOperations.SetBinding(toolTipImage, Image.SourceProperty, gameStatisticsBinding);
+            var imageSourceBinding = new Binding { Source = image, Path = new PropertyPath("Source"), Mode = BindingMode.OneWay };
+            BindingOperations.SetBinding(toolTipImage, Image.SourceProperty, imageSourceBinding);
         }
 
         public GameStatistics GameStatistics
@@ -58,13 +58,13 @@ namespace LanguageCards.UI
                     streamGeometryContext.BeginFigure(new Point(Radius, 0), true, false);
 
                     var alpha = value * 2 * Math.PI;
-                    Point centralPoint;
+                    Point arcEndPoint;
                     if (sweepDirection == SweepDirection.Clockwise)
-                        centralPoint = new Point(Math.Sin(alpha) * Radius + Radius, -Math.Cos(alpha) * Radius + Radius);
+                        arcEndPoint = new Point(Math.Sin(alpha) * Radius + Radius, -Math.Cos(alpha) * Radius + Radius);
                     else
-                        centralPoint = new Point(Radius - Math.Sin(alpha) * Radius, -Math.Cos(alpha) * Radius + Radius);
+                        arcEndPoint = new Point(Radius - Math.Sin(alpha) * Radius, -Math.Cos(alpha) * Radius + Radius);
 
-                    streamGeometryContext.ArcTo(centralPoint, new Size(Radius, Radius), 0, alpha >= Math.PI, sweepDirection, false, true);
+                    streamGeometryContext.ArcTo(arcEndPoint, new Size(Radius, Radius), 0, alpha >= Math.PI, sweepDirection, false, true);
                     streamGeometryContext.LineTo(CentrePoint, false, true);
                 }
                 geometry = streamGeometry;
