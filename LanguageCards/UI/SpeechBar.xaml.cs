@@ -371,9 +371,9 @@ namespace LanguageCards.UI
         private void speechTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
             // AbortWaitToSpeak may clear the text after the timer has already elapsed.
-            string textToSpeak_ = textToSpeak;
-            if (!String.IsNullOrEmpty(textToSpeak_))
-                Speak(textToSpeak_);
+            string pendingText = textToSpeak;
+            if (!String.IsNullOrEmpty(pendingText))
+                Speak(pendingText);
         }
 
         private void Dispatcher_ShutdownStarted(object sender, EventArgs e)
@@ -422,8 +422,8 @@ namespace LanguageCards.UI
 
         private void voiceMenuItem_Click(object sender, RoutedEventArgs e)
         {
-            MenuItem sender_ = (MenuItem)sender;
-            CurrentVoice = (VoiceInfo)sender_.Tag;
+            MenuItem voiceMenuItem = (MenuItem)sender;
+            CurrentVoice = (VoiceInfo)voiceMenuItem.Tag;
         }
 
         private void enable_Click(object sender, RoutedEventArgs e)
@@ -438,16 +438,16 @@ namespace LanguageCards.UI
 
         private void speakOnce_Click(object sender, RoutedEventArgs e)
         {
-            string textToSpeak_ = TextToSpeak;
+            string text = TextToSpeak;
             if (m_SpeakingOnce != null)
             {
                 SpeakingEventArgs args = new SpeakingEventArgs();
-                args.TextToSpeak = textToSpeak_;
+                args.TextToSpeak = text;
                 m_SpeakingOnce(this, args);
-                textToSpeak_ = args.TextToSpeak;
+                text = args.TextToSpeak;
             }
-            if (!String.IsNullOrEmpty(textToSpeak_))
-                Speak(textToSpeak_);
+            if (!String.IsNullOrEmpty(text))
+                Speak(text);
         }
 
         #endregion
