@@ -248,7 +248,6 @@ namespace LanguageCards.UI
         {
             var speechBar = (SpeechBar)d;
             var oldValue = (ISpeechProvider)e.OldValue;
-            var newValue = (ISpeechProvider)e.NewValue;
             if (speechBar.speech != null)
             {
                 oldValue.ReleaseSpeech(speechBar.speech);
