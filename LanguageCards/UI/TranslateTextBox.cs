@@ -301,8 +301,8 @@ namespace LanguageCards.UI
                 // A text box's Text binds two-way by default.
                 if (binding.Mode == BindingMode.TwoWay || binding.Mode == BindingMode.OneWayToSource || binding.Mode == BindingMode.Default)
                 {
-                    BindingExpressionBase bindingBase = BindingOperations.GetBindingExpressionBase(this, TextBox.TextProperty);
-                    bindingBase.UpdateSource();
+                    BindingExpressionBase bindingExpression = BindingOperations.GetBindingExpressionBase(this, TextBox.TextProperty);
+                    bindingExpression.UpdateSource();
                 }
             }
         }
