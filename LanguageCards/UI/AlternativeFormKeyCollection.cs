@@ -47,10 +47,10 @@ namespace LanguageCards.UI
             if (isEmpty)
                 return;
             Type[] keyTypes = GetKeyTypes();
-            bool foundOption = false;
-            while(!foundOption)
+            bool done = false;
+            while(!done)
             {
-                foundOption = true;
+                done = true;
                 foreach (Type type in keyTypes)
                 {
                     if (type.Name == reader.Name)
@@ -59,7 +59,7 @@ namespace LanguageCards.UI
                         AlternativeFormKey key = (AlternativeFormKey)info.Invoke(null);
                         key.ReadXml(reader);
                         Items.Add(key);
-                        foundOption = false;
+                        done = false;
                         break;
                     }
                 }
