@@ -137,10 +137,10 @@ namespace LanguageCards.UI
                 .Union(IxdaLix.General.Speech.GetInstalledVoices(card.Deck.Culture)
                 .Select(voice => (AlternativeFormKey)new SpeechAlternativeFormKey(voice)));
 
-            var alternativeFormKeys2 = from key in alternativeFormKeys
+            var sortedKeys = from key in alternativeFormKeys
                                             orderby key
                                             select key;
-            foreach (AlternativeFormKey key in alternativeFormKeys2)
+            foreach (AlternativeFormKey key in sortedKeys)
             {
                 key.Prepare();
                 AddAlternativeFormMenuItem(key);
