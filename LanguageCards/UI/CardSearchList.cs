@@ -568,24 +568,24 @@ namespace LanguageCards.UI
 
 		private void cardList_ColumnClick(object sender, ColumnClickEventArgs e)
 		{
-			var oldDescending = false;
+			var descending = false;
 			if (cardList.ListViewItemSorter != null)
 			{
 				var oldCardComparer = (CardComparer)cardList.ListViewItemSorter;
 				// Clicking the column already sorted on flips direction. Any other column starts
 				// ascending.
-				oldDescending = (e.Column == (int)oldCardComparer.Field) ? (!oldCardComparer.Descending) : false;
+				descending = (e.Column == (int)oldCardComparer.Field) ? (!oldCardComparer.Descending) : false;
 			}
 			// Alternative-form columns (index 6 and up) have no comparer, so clicking them leaves
 			// the current sort in place.
 			switch (e.Column)
 			{
-				case 0: cardList.ListViewItemSorter = new CardComparer(CardComparer.CompareField.Index, oldDescending); break;
-				case 1: cardList.ListViewItemSorter = new CardComparer(CardComparer.CompareField.Word, oldDescending); break;
-				case 2: cardList.ListViewItemSorter = new CardComparer(CardComparer.CompareField.Frequency, oldDescending); break;
-				case 3: cardList.ListViewItemSorter = new CardComparer(CardComparer.CompareField.Explanation, oldDescending); break;
-				case 4: cardList.ListViewItemSorter = new CardComparer(CardComparer.CompareField.Mistakes, oldDescending); break;
-				case 5: cardList.ListViewItemSorter = new CardComparer(CardComparer.CompareField.Weighting, oldDescending); break;
+				case 0: cardList.ListViewItemSorter = new CardComparer(CardComparer.CompareField.Index, descending); break;
+				case 1: cardList.ListViewItemSorter = new CardComparer(CardComparer.CompareField.Word, descending); break;
+				case 2: cardList.ListViewItemSorter = new CardComparer(CardComparer.CompareField.Frequency, descending); break;
+				case 3: cardList.ListViewItemSorter = new CardComparer(CardComparer.CompareField.Explanation, descending); break;
+				case 4: cardList.ListViewItemSorter = new CardComparer(CardComparer.CompareField.Mistakes, descending); break;
+				case 5: cardList.ListViewItemSorter = new CardComparer(CardComparer.CompareField.Weighting, descending); break;
 			}
 		}
 
