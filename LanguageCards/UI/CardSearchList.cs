@@ -1004,15 +1004,13 @@ namespace LanguageCards.UI
 				switch (Field)
 				{
 					case CompareField.Index:
-						var intX = Convert.ToInt32(itemX.Text);
-						compareValue = intX.CompareTo(Convert.ToInt32(itemY.Text));
+						compareValue = Convert.ToInt32(itemX.Text).CompareTo(Convert.ToInt32(itemY.Text));
 						break;
 					case CompareField.Word:
 						compareValue = cardViewX.Card.Word.CompareTo(cardViewY.Card.Word);
 						break;
 					case CompareField.Frequency:
-						var intFrequencyX = cardViewX.Card.Frequency;
-						compareValue = intFrequencyX.CompareTo(cardViewY.Card.Frequency);
+						compareValue = cardViewX.Card.Frequency.CompareTo(cardViewY.Card.Frequency);
 						break;
 					case CompareField.Explanation:
 						compareValue = cardViewX.Card.Translation.CompareTo(cardViewY.Card.Translation);
