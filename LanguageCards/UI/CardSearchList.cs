@@ -580,12 +580,12 @@ namespace LanguageCards.UI
 			// the current sort in place.
 			switch (e.Column)
 			{
-				case 0: cardList.ListViewItemSorter = new CardComparer(CardComparer.CompareField.Index, descending); break;
-				case 1: cardList.ListViewItemSorter = new CardComparer(CardComparer.CompareField.Word, descending); break;
-				case 2: cardList.ListViewItemSorter = new CardComparer(CardComparer.CompareField.Frequency, descending); break;
-				case 3: cardList.ListViewItemSorter = new CardComparer(CardComparer.CompareField.Explanation, descending); break;
-				case 4: cardList.ListViewItemSorter = new CardComparer(CardComparer.CompareField.Mistakes, descending); break;
-				case 5: cardList.ListViewItemSorter = new CardComparer(CardComparer.CompareField.Weighting, descending); break;
+				case (int)CardComparer.CompareField.Index: cardList.ListViewItemSorter = new CardComparer(CardComparer.CompareField.Index, descending); break;
+				case (int)CardComparer.CompareField.Word: cardList.ListViewItemSorter = new CardComparer(CardComparer.CompareField.Word, descending); break;
+				case (int)CardComparer.CompareField.Frequency: cardList.ListViewItemSorter = new CardComparer(CardComparer.CompareField.Frequency, descending); break;
+				case (int)CardComparer.CompareField.Explanation: cardList.ListViewItemSorter = new CardComparer(CardComparer.CompareField.Explanation, descending); break;
+				case (int)CardComparer.CompareField.Mistakes: cardList.ListViewItemSorter = new CardComparer(CardComparer.CompareField.Mistakes, descending); break;
+				case (int)CardComparer.CompareField.Weighting: cardList.ListViewItemSorter = new CardComparer(CardComparer.CompareField.Weighting, descending); break;
 			}
 		}
 
