@@ -217,7 +217,7 @@ namespace LanguageCards.UI
             this.ShowInTaskbar = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Text = "Import Deck";
-            this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.ConversionOptionsDialog_FormClosed);
+            this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.ConvertDictionaryDialog_FormClosed);
             this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.ConvertDictionaryDialog_FormClosing);
             tableLayoutPanel1.ResumeLayout(false);
             tableLayoutPanel1.PerformLayout();

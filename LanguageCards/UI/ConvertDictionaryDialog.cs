@@ -192,10 +192,10 @@ namespace LanguageCards.UI
         }
 
         /// <summary>
-        /// Handles the FormClosed event of the ConversionOptionsDialog.
+        /// Handles the FormClosed event of the ConvertDictionaryDialog.
         /// Disposes the source stream, if exists.
         /// </summary>
-        private void ConversionOptionsDialog_FormClosed(object sender, FormClosedEventArgs e)
+        private void ConvertDictionaryDialog_FormClosed(object sender, FormClosedEventArgs e)
         {
             // FormClosed fires after FormClosing, so the settings are already saved when the
             // buffer is released.
