@@ -117,8 +117,8 @@ namespace LanguageCards.UI
 			if (((ComboBoxItem)selectedDefinition).Tag != null)
 			{
 				ComboBoxItem selectedItem = (ComboBoxItem)selectedDefinition;
-				DelimitedFieldDefinitionType definition = (DelimitedFieldDefinitionType)int.Parse((string)selectedItem.Tag);
-				return new DelimitedFieldDefinition(index, definition, null);
+				DelimitedFieldDefinitionType type = (DelimitedFieldDefinitionType)int.Parse((string)selectedItem.Tag);
+				return new DelimitedFieldDefinition(index, type, null);
 			}
 
 			throw new ArgumentException("Invalid selected definition.");
