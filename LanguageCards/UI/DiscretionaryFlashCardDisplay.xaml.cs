@@ -32,7 +32,7 @@ namespace LanguageCards.UI
 			IsMultiChoiceVisible = false;
 
 			multiChoiceTimer.Tick += multiChoiceTimer_Elapsed;
-			KeyUp += MultiChoiceFlashCardDisplay_KeyUp;
+			KeyUp += DiscretionaryFlashCardDisplay_KeyUp;
 		}
 
 		#endregion
@@ -197,7 +197,7 @@ namespace LanguageCards.UI
 			}
 		}
 
-		private void MultiChoiceFlashCardDisplay_KeyUp(object sender, KeyEventArgs e)
+		private void DiscretionaryFlashCardDisplay_KeyUp(object sender, KeyEventArgs e)
 		{
 			if (answerButtonPanel.Visibility == Visibility.Visible)
 			{
