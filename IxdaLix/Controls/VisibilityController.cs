@@ -206,13 +206,13 @@ public class VisibilityController : Component
                     // A fresh instance serves as the lookup key. When an equal group already
                     // exists, the component goes into that group instead, so each name appears
                     // only once in ComponentTags.
-                    ComponentTag tag2 = new ComponentTag(s);
-                    bool exists = ComponentTags.Contains(tag2);
+                    ComponentTag componentTag = new ComponentTag(s);
+                    bool exists = ComponentTags.Contains(componentTag);
                     if (exists)
-                        tag2 = ComponentTags[ComponentTags.IndexOf(tag2)];
-                    tag2.Components.Add(component);
+                        componentTag = ComponentTags[ComponentTags.IndexOf(componentTag)];
+                    componentTag.Components.Add(component);
                     if (!exists)
-                        ComponentTags.Add(tag2);
+                        ComponentTags.Add(componentTag);
                 }
             }
 
