@@ -14,15 +14,15 @@ namespace IxdaLix.WPF
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             // Convert to a visibility.
-            bool hidden;
+            bool collapse;
             if (parameter != null)
             {
                 // A parameter given in markup arrives as a string such as "True".
-                hidden = System.Convert.ToBoolean(parameter);
+                collapse = System.Convert.ToBoolean(parameter);
             }
             else
             {
-                hidden = false;
+                collapse = false;
             }
             Visibility visibility = Visibility.Visible;
             try
@@ -33,7 +33,7 @@ namespace IxdaLix.WPF
                 }
                 else
                 {
-                    visibility = hidden ? Visibility.Collapsed : Visibility.Hidden;
+                    visibility = collapse ? Visibility.Collapsed : Visibility.Hidden;
                 }
             }
             catch (Exception)
