@@ -156,14 +156,14 @@ namespace IxdaLix.General {
         /// </summary>
         private void StopQueued(bool thisSpeechOnly) {
             lock (textToSpeakQueue)
-                foreach (var textToSpeakStruct in textToSpeakQueue)
-                    if (!thisSpeechOnly || textToSpeakStruct.Speech == this)
-                        if (Monitor.TryEnter(textToSpeakStruct))
+                foreach (var queuedItem in textToSpeakQueue)
+                    if (!thisSpeechOnly || queuedItem.Speech == this)
+                        if (Monitor.TryEnter(queuedItem))
                             try {
-                                textToSpeakStruct.Stop();
+                                queuedItem.Stop();
                             }
                             finally {
-                                Monitor.Exit(textToSpeakStruct);
+                                Monitor.Exit(queuedItem);
                             }
         }
         /// <summary>
@@ -224,22 +224,22 @@ namespace IxdaLix.General {
         private static void QueueThreadStart() {
             while (true) {
                 if (!IsAnySpeaking) {
-                    TextToSpeak textToSpeakStruct = null;
+                    TextToSpeak queuedItem = null;
                     // Dequeues until it finds an item not yet stopped and drops the stopped ones.
                     // With [A stopped, B, C], A and B are removed, B is chosen, and C waits for a
                     // later pass.
                     lock (textToSpeakQueue)
-                        while (textToSpeakQueue.Count > 0 && (textToSpeakStruct == null || textToSpeakStruct.Stopped))
-                            textToSpeakStruct = textToSpeakQueue.Dequeue();
-                    if (textToSpeakStruct != null && Monitor.TryEnter(textToSpeakStruct))
+                        while (textToSpeakQueue.Count > 0 && (queuedItem == null || queuedItem.Stopped))
+                            queuedItem = textToSpeakQueue.Dequeue();
+                    if (queuedItem != null && Monitor.TryEnter(queuedItem))
                         try {
                             // Re-checked under the item's lock, because the item may have been
                             // stopped between the dequeue above and taking the lock.
-                            if (!textToSpeakStruct.Stopped)
-                                textToSpeakStruct.SpeakNow();
+                            if (!queuedItem.Stopped)
+                                queuedItem.SpeakNow();
                         }
                         finally {
-                            Monitor.Exit(textToSpeakStruct);
+                            Monitor.Exit(queuedItem);
                         }
                 }
                 Thread.Sleep(200);
