@@ -107,14 +107,14 @@ namespace IxdaLix.General {
             // MainThreadOnly is a flag combined with one of the three modes, so it is split off
             // here and the switch sees only the mode. For example, Override | MainThreadOnly
             // switches on Override and speaks on the calling thread.
-            var newCueOption = cueOption & ~SpeakCueOption.MainThreadOnly;
+            var cueMode = cueOption & ~SpeakCueOption.MainThreadOnly;
             bool mainThreadOnly = (cueOption & SpeakCueOption.MainThreadOnly) != 0;
-            switch (newCueOption) {
+            switch (cueMode) {
                 case SpeakCueOption.Overlap:
                 case SpeakCueOption.Override:
                     // Overlap cancels only this instance's queued items, so other instances keep
                     // talking over it. Override cancels the queued items of every instance.
-                    StopQueued(newCueOption == SpeakCueOption.Overlap);
+                    StopQueued(cueMode == SpeakCueOption.Overlap);
                     if (mainThreadOnly)
                         textToSpeakObject.SpeakNow();
                     else
