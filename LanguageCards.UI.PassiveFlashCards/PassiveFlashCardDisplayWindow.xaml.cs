@@ -336,15 +336,15 @@ namespace LanguageCards.UI.PassiveFlashCards
             if (saveShortcutDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
                 IxdaLix.General.Shortcut.CreateShortcut(saveShortcutDialog.FileName,
-                                       Components.GetFullPath("LCCardShow.exe"),
+                                       Components.GetFullPath(Components.CardShow),
                                        DeckSource.ToString(),
-                                       Components.GetFullPath("LCCardShow.exe"));
+                                       Components.GetFullPath(Components.CardShow));
             }
         }
 
         private void viewUserGuide_Click(object sender, RoutedEventArgs e)
         {
-            Components.OpenHtmlDocument("User Guide/UserGuide.htm");
+            Components.OpenHtmlDocument(Components.UserGuide);
         }
 
         /// <summary>
