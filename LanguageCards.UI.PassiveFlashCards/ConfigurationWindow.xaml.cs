@@ -56,9 +56,8 @@ namespace LanguageCards.UI.PassiveFlashCards
 
         private void Window_Closing(object sender, CancelEventArgs e)
         {
-            Settings settings = Settings.Default;
             // Saves whatever the bound settings hold at close, on both OK and cancel.
-            settings.Save();
+            Settings.Default.Save();
         }
 
         private void randomize_Click(object sender, RoutedEventArgs e)
