@@ -110,9 +110,9 @@ namespace LanguageCards.UI.DeckBrowser
             {
                 try
                 {
-                    var deck = DeckSource.FromArguments(Environment.GetCommandLineArgs());
-                    this.Game = deck.Load();
-                    this.DeckSource = deck;
+                    var source = DeckSource.FromArguments(Environment.GetCommandLineArgs());
+                    this.Game = source.Load();
+                    this.DeckSource = source;
                     UpdateTitle();
                 }
                 catch (System.ArgumentException ex)
@@ -173,12 +173,12 @@ namespace LanguageCards.UI.DeckBrowser
 
         void EditDeck_Executed(object sender, ExecutedRoutedEventArgs e)
         {
-            Components.RunExecutable(@"LCDeckEditor.exe", deckSource.ToString());
+            Components.RunExecutable(Components.DeckEditor, deckSource.ToString());
         }
 
         void Revise_Executed(object sender, ExecutedRoutedEventArgs e)
         {
-            Components.RunExecutable(@"LCCardShow.exe", deckSource.ToString());
+            Components.RunExecutable(Components.CardShow, deckSource.ToString());
         }
 
         void Options_Executed(object sender, ExecutedRoutedEventArgs e)
@@ -192,7 +192,7 @@ namespace LanguageCards.UI.DeckBrowser
 
         void ViewUserGuide_Executed(object sender, ExecutedRoutedEventArgs e)
         {
-            Components.OpenHtmlDocument(@"User Guide/UserGuide.htm");
+            Components.OpenHtmlDocument(Components.UserGuide);
         }
 
         void About_Executed(object sender, ExecutedRoutedEventArgs e)
