@@ -628,7 +628,7 @@ namespace LanguageCards.UI.DeckEditor
             if (deck != null)
             {
                 DeckSource source = DeckSource.CreateTempDeckSource(deck, false);
-                Components.RunExecutable("LCDeckBrowser.exe", source.ToString());
+                Components.RunExecutable(Components.DeckBrowser, source.ToString());
             }
         }
 
@@ -713,7 +713,7 @@ namespace LanguageCards.UI.DeckEditor
         }
         private void ViewUserGuide_Executed(object sender, ExecutedRoutedEventArgs e)
         {
-            Components.OpenHtmlDocument("User Guide/UserGuide.htm");
+            Components.OpenHtmlDocument(Components.UserGuide);
         }
         private void Cut_Executed(object sender, ExecutedRoutedEventArgs e)
         {
