@@ -87,15 +87,15 @@ namespace LanguageCards
         /// <returns>The cultures used in the application.</returns>
         public static IList<DeckCulture> GetAll(bool includeUnknownCulture)
         {
-            List<DeckCulture> locals = new List<DeckCulture>();
+            List<DeckCulture> deckCultures = new List<DeckCulture>();
             if (includeUnknownCulture)
-                locals.Add(new DeckCulture(new CultureInfo("")));
-            locals.AddRange(
+                deckCultures.Add(new DeckCulture(new CultureInfo("")));
+            deckCultures.AddRange(
                 CultureInfo.GetCultures(CultureTypes.NeutralCultures).Where(neutralCulture =>   // In the neutral culture
                 neutralCulture.Name != "").        // That isn't the unknown culture
                     OrderBy(neutralCulture => GetCultureDisplayName(neutralCulture)).    // Order by displayname.
                 Select(neutralCulture => new DeckCulture(neutralCulture)).ToArray());
-            return locals;
+            return deckCultures;
         }
 
         /// <summary>
@@ -108,9 +108,9 @@ namespace LanguageCards
             if(cultures == null)
                 throw new ArgumentNullException("cultures");
             List<DeckCulture> displayCultures = new List<DeckCulture>();
-            foreach (CultureInfo exf in cultures)
+            foreach (CultureInfo culture in cultures)
             {
-                displayCultures.Add(new DeckCulture(exf));
+                displayCultures.Add(new DeckCulture(culture));
             }
             return displayCultures.ToArray();
         }
