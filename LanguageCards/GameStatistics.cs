@@ -112,12 +112,12 @@ namespace LanguageCards
             IEnumerable<ICardView> aggregated =
                 from cardView in gameCardViews
                 group cardView by cardView.Card into cardViewGroup
-                select new { cardViewGroup, weighting = cardViewGroup.Sum(cardView => cardView.Weighting) } into d
-                select new { d, mistakes = d.cardViewGroup.Sum(cardView => cardView.Mistakes ?? 0) } into d
-                select (ICardView)new AggregatedCardView(culture,
-                    d.d.cardViewGroup.Key,
-                    d.d.weighting,
-                    d.mistakes);
+                select new { cardViewGroup, weighting = cardViewGroup.Sum(cardView => cardView.Weighting) } into weighted
+                select new { weighted, mistakes = weighted.cardViewGroup.Sum(cardView => cardView.Mistakes ?? 0) } into totals
+                select new AggregatedCardView(culture,
+                    totals.weighted.cardViewGroup.Key,
+                    totals.weighted.weighting,
+                    totals.mistakes);
 
             return aggregated.ToList();
         }
