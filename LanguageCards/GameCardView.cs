@@ -63,16 +63,16 @@ namespace LanguageCards
 
         public static IList<ICardView> GetCardViews(Game game, bool wholeDeck)
         {
-            List<ICardView> games = new List<ICardView>();
+            List<ICardView> cardViews = new List<ICardView>();
             int index = 0;
 
             foreach (Card card in wholeDeck ? game.Deck.Cards : game.Cards)
             {
-                games.Add(new GameCardView(card, game, index));
+                cardViews.Add(new GameCardView(card, game, index));
                 index++;
             }
 
-            return games;
+            return cardViews;
         }
     }
 }
