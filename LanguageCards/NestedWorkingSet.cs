@@ -203,8 +203,8 @@ namespace LanguageCards
 
         public override string[] GetScore(Card card)
         {
-            int[] intcardscore = this.AllScores[this.AllCards.IndexOf(card)];
-            string cardScore = String.Format("Card score: {0} | {1}", intcardscore[0], intcardscore[1]);
+            int[] scores = this.AllScores[this.AllCards.IndexOf(card)];
+            string cardScore = String.Format("Card score: {0} | {1}", scores[0], scores[1]);
             string cardsSeen = String.Format("Cards seen: {0} / {1}", SeenCards.Count, this.AllCards.Count);
             return new string[] { cardScore, cardsSeen };
         }
