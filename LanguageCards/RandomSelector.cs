@@ -66,7 +66,7 @@ namespace LanguageCards
                 do
                 {
                     choice = AllCards[random.Next(AllCards.Count)];
-                } while (choices.Contains(choice) || (object)choice == (object)card);
+                } while (choices.Contains(choice) || choice == card);
 
                 choices.Add(choice);
             }
