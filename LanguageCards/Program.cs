@@ -150,7 +150,7 @@ namespace LanguageCards
         /// </summary>
         public void Save()
         {
-            string fileName = tempFile.Name;
+            string workingCopyName = tempFile.Name;
             // The package must be opened from the start of the working copy.
             tempFile.Seek(0, SeekOrigin.Begin);
             Write(tempFile);
@@ -172,14 +172,14 @@ namespace LanguageCards
             // which is then removed, also when a copy fails.
             try
             {
-                File.Copy(fileName, tempName);
+                File.Copy(workingCopyName, tempName);
                 File.Copy(tempName, this.fileName, true);
             }
             finally
             {
                 // The working copy is reopened under its same temporary name, so later saves and
                 // disposal still use it.
-                tempFile = new FileStream(fileName, FileMode.Open, FileAccess.ReadWrite, FileShare.None);
+                tempFile = new FileStream(workingCopyName, FileMode.Open, FileAccess.ReadWrite, FileShare.None);
                 if (File.Exists(tempName))
                     File.Delete(tempName);
             }
