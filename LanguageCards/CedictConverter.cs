@@ -76,8 +76,8 @@ namespace LanguageCards
 			{
 				if (DiacriticChars[i] == c)
 				{
-					int cint = Diacritics[i, tone - 1];
-					string s = char.ConvertFromUtf32(cint);
+					int codePoint = Diacritics[i, tone - 1];
+					string s = char.ConvertFromUtf32(codePoint);
 					return c == character ? s : s.ToUpper();
 				}
 			}
@@ -88,10 +88,10 @@ namespace LanguageCards
 		{
 			if (!string.IsNullOrEmpty(pinyin))
 			{
-				string[] results = pinyin.Split(' ');
+				string[] syllables = pinyin.Split(' ');
 				var sb = new StringBuilder();
 
-				foreach (string str in results)
+				foreach (string str in syllables)
 				{
 					if (str.Length > 1)
 					{
