@@ -229,8 +229,7 @@ namespace LanguageCards
         {
             get
             {
-                bool isFinished = this.WorkingCards.Count == 0 || IsEndCondition();
-                return isFinished;
+                return this.WorkingCards.Count == 0 || IsEndCondition();
             }
         }
 
