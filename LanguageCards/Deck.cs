@@ -65,13 +65,11 @@ namespace LanguageCards {
 		}
 
 		public static Deck Read(Stream stream) {
-			Deck deck = Serialization.Read<Deck>(stream);
-			return deck;
+			return Serialization.Read<Deck>(stream);
 		}
 
 		public static Deck Load(string filename) {
-			Deck deck = Serialization.Load<Deck>(filename);
-			return deck;
+			return Serialization.Load<Deck>(filename);
 		}
 
 		public AlternativeFormDefinition AddAlternativeFormDefinition(string name) {
