@@ -79,7 +79,7 @@ namespace LanguageCards
             if (this.OuterSize == -1)
             {
                 this.OuterSize = (int)(DefaultOuterSizeRatio * this.AllCards.Count);
-                if (this.OuterSize <= 10)
+                if (this.OuterSize <= DefaultWorkingSetSize)
                 {
                     this.OuterSize = this.AllCards.Count - 1;
                 }
